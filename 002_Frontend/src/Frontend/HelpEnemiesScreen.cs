@@ -80,12 +80,12 @@ namespace SpyderFrontend
         {
             base.Activate(inputType);
 
-            if (inputType == InputType.Mouse)
+            if (inputType == InputType.Keyboard)
             {
                 backLabel.Text = "Esc to Go Back";
                 nextLabel.Text = "Enter to Next Screen";
             }
-            else if (inputType == InputType.Touch)
+            else if (inputType == InputType.Mouse)
             {
                 backLabel.Text = "Press here to Go Back";
                 nextLabel.Text = "Press here to Next Screen";
@@ -201,7 +201,7 @@ namespace SpyderFrontend
 
         public void OnKeyReleased(object sender, KeyEventArgs args)
         {
-            if (activeInputType != InputType.Mouse)
+            if (activeInputType != InputType.Keyboard)
             {
                 return;
             }

@@ -34,7 +34,7 @@ namespace SpyderFrontend
             : base(content, graphics, spriteBatch, inputManager, windowRect, "Options", backgroundScene)
         {
             this.setupInfo = setupInfo;
-            ShadowTextLabel optionsTitle = new ShadowTextLabel(this, "Fonts/FrontendBigFont", "Options", Color.White, Color.Black, 2, new Vector2(0.5f, 0.075f), GUILocation.CenterPressed);
+            ShadowTextLabel optionsTitle = new ShadowTextLabel(this, "Fonts/FrontendBigFont", "Options", Color.White, Color.Black, 2, new Vector2(0.5f, 0.075f), GUILocation.Center);
             base.AddControl(optionsTitle);
 
             string firstFont = "Fonts/FrontendBigFont";
@@ -92,7 +92,7 @@ namespace SpyderFrontend
             float[] sizes = new float[] {1.0f, 1.5f, 1.25f };
             Color[] colors = new Color[] { Color.White, Color.LightBlue, Color.Blue};
 
-            backButton = new ShadowTextButton(this, "Fonts/FrontendBigFont", "Go Back to Menu", sizes, colors, new Vector2(0.5f, 0.9f), GUILocation.CenterPressed);
+            backButton = new ShadowTextButton(this, "Fonts/FrontendBigFont", "Go Back to Menu", sizes, colors, new Vector2(0.5f, 0.9f), GUILocation.Center);
             backButton.SetAnimationScale(true, 0.1f, 0.5f);
             base.AddControl(backButton);
 

@@ -9,7 +9,6 @@ using Microsoft.Xna.Framework.Input;
 using Shared.GameStateMachine;
 using Shared.GUI2D;
 using Shared.Input;
-using Shared.ResourceManagement;
 using Shared.Utils;
 
 using SpyderSetupInfo;
@@ -150,12 +149,12 @@ namespace SpyderFrontend
 			base.Activate( inputType );
 
             // Change the back labels
-            if ( inputType == InputType.KeyboardKeys0 )
+            if ( inputType == InputType.Keyboard )
             {
                 backLabel.Text = "Press Escape to Go Back to Menu";
                 upDownLabel.Text = "Use the Keys to Change the Leaderboard";
             }
-            else if ( inputType == InputType.TouchPad0 )
+            else if ( inputType == InputType.Mouse )
             {
                 backLabel.Text = "Press Here to go Back to Menu";
                 upDownLabel.Text = "???";
@@ -277,7 +276,7 @@ namespace SpyderFrontend
         /// <param name="args"></param>
         public void OnKeyReleased( object sender, KeyEventArgs args )
         {
-            if ( activeInputType != InputType.KeyboardKeys0 )
+            if ( activeInputType != InputType.Keyboard )
                 return;
 
             if ( args.key == Keys.Escape)
@@ -386,7 +385,7 @@ namespace SpyderFrontend
             menuButton.LoseFocus();
 
             List<InputType> inputs = new List<InputType>( 6 );
-            for ( int x = 0; x <= ( int ) InputType.TouchPad0; x++ )
+            for ( int x = 0; x <= ( int ) InputType.Mouse; x++ )
             {
                 inputs.Add( ( InputType ) x );
             }

@@ -8,9 +8,7 @@ using Microsoft.Xna.Framework.Content;
 using Shared.Input;
 using Shared.GameStateMachine;
 using Shared.GUI2D;
-using Shared.ResourceManagement;
 
-using GameLogic2D;
 using SpyderSetupInfo;
 
 

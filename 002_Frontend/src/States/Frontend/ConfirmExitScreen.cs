@@ -29,15 +29,15 @@ namespace SpyderFrontend
             : base(content, graphics, spriteBatch, inputManager, windowRect, "Confirm Exit Window", backgroundScene)
         {
             ShadowTextLabel confirmLabel = new ShadowTextLabel(this, "Fonts/FrontendBigFont",
-                "Are you sure that you want to quit?", Color.White, Color.Black, 2, new Vector2(0.5f, 0.4f), GUILocation.N);
+                "Are you sure that you want to quit?", Color.White, Color.Black, 2, new Vector2(0.5f, 0.4f), GUILocation.Center);
             Color[] usedColors = {
                 Color.LightGray,
                 Color.LightBlue,
                 Color.Blue
                                   };
             float[] scales = { 1.00f, 1.50f, 1.25f };
-            yesButton = new ShadowTextButton(this, "Fonts/FrontendBigFont", "Yes", scales, usedColors, new Vector2(0.3f, 0.6f), GUILocation.N);
-            noButton = new ShadowTextButton(this, "Fonts/FrontendBigFont", "No", scales, usedColors, new Vector2(0.7f, 0.6f), GUILocation.N);
+            yesButton = new ShadowTextButton(this, "Fonts/FrontendBigFont", "Yes", scales, usedColors, new Vector2(0.3f, 0.6f), GUILocation.Center);
+            noButton = new ShadowTextButton(this, "Fonts/FrontendBigFont", "No", scales, usedColors, new Vector2(0.7f, 0.6f), GUILocation.Center);
             yesButton.SetAnimationScale(true, 0.1f, 0.5f) ;
             noButton.SetAnimationScale(true, 0.1f, 0.5f);
 

@@ -31,26 +31,26 @@ namespace SpyderFrontend
             this.setupInfo = setupInfo;
 
             ShadowTextLabel tempLabel = new ShadowTextLabel(this, "Fonts/FrontendBigFont", "Credits", 
-                Color.White, Color.Black, 2, new Vector2(0.5f, 0.075f), GUILocation.N);
+                Color.White, Color.Black, 2, new Vector2(0.5f, 0.075f), GUILocation.Center);
             base.AddControl(tempLabel);
 
             string fontName = "Fonts/FrontendBigFont";
             ShadowTextLabel roleLabel = new ShadowTextLabel(this, fontName, "Pat Morgan - Code, Art and Game Direction",
-                Color.White, Color.Black, 2, new Vector2(0.5f, 0.175f), GUILocation.N);
+                Color.White, Color.Black, 2, new Vector2(0.5f, 0.175f), GUILocation.Center);
             ShadowTextLabel dev1Label = new ShadowTextLabel(this, fontName, "Sam Keller - Design, PR and QA",
-                Color.White, Color.Black, 2, new Vector2(0.5f, 0.25f), GUILocation.N);
+                Color.White, Color.Black, 2, new Vector2(0.5f, 0.25f), GUILocation.Center);
             ShadowTextLabel dev2Label = new ShadowTextLabel(this, fontName, "Robin Hale - Music",
-                Color.White, Color.Black, 2, new Vector2(0.5f, 0.325f), GUILocation.N);
+                Color.White, Color.Black, 2, new Vector2(0.5f, 0.325f), GUILocation.Center);
             base.AddControl(roleLabel);
             base.AddControl(dev1Label);
             base.AddControl(dev2Label);
 
             ShadowTextLabel urlLabel = new ShadowTextLabel(this, "Fonts/FrontendMediumFont", "http://www.bluefin-studio.example",
-                Color.White, Color.Black, 2, new Vector2(0.5f, 0.81f), GUILocation.N);
+                Color.White, Color.Black, 2, new Vector2(0.5f, 0.81f), GUILocation.Center);
             base.AddControl(urlLabel);
 
             ShadowTextLabel studioLabel = new ShadowTextLabel(this, "Fonts/FrontendBigFont", "Bluefin Studio",
-                Color.White, Color.Black, 2, new Vector2(0.5f, 0.2f), GUILocation.N);
+                Color.White, Color.Black, 2, new Vector2(0.5f, 0.2f), GUILocation.Center);
             base.AddControl(studioLabel);
 
             roleLabel.Pos = new Vector2(roleLabel.Pos.X, roleLabel.Pos.Y + 0.15f);
@@ -58,7 +58,7 @@ namespace SpyderFrontend
             dev2Label.Pos = new Vector2(dev2Label.Pos.X, dev2Label.Pos.Y + 0.15f);
             urlLabel.Pos = new Vector2(0.5f, 0.65f);
 
-            backLabel = new ShadowTextLabel(this, "Fonts/FrontendBigFont", "B to Go Back", Color.LightBlue, Color.Black, 2, new Vector2(0.5f, 0.9f), GUILocation.N);
+            backLabel = new ShadowTextLabel(this, "Fonts/FrontendBigFont", "B to Go Back", Color.LightBlue, Color.Black, 2, new Vector2(0.5f, 0.9f), GUILocation.Center);
             base.AddControl(backLabel);
         }
 

@@ -36,13 +36,13 @@ namespace SpyderFrontend
 
             ShadowTextLabel tempLabel;
 
-            tempLabel = new ShadowTextLabel(this, "Fonts/FrontendBigFont", "How to Play", Color.White, Color.Black, 2, new Vector2(0.5f, 0.1f), GUILocation.N);
+            tempLabel = new ShadowTextLabel(this, "Fonts/FrontendBigFont", "How to Play", Color.White, Color.Black, 2, new Vector2(0.5f, 0.1f), GUILocation.Center);
             base.AddControl(tempLabel);
 
-            backLabel = new ShadowTextLabel(this, "Fonts/FrontendMediumFont", "B to Go Back", Color.LightBlue, Color.Black, 2, new Vector2(0.25f, 0.925f), GUILocation.N);
+            backLabel = new ShadowTextLabel(this, "Fonts/FrontendMediumFont", "B to Go Back", Color.LightBlue, Color.Black, 2, new Vector2(0.25f, 0.925f), GUILocation.Center);
             base.AddControl(backLabel);
 
-            nextLabel = new ShadowTextLabel(this, "Fonts/FrontendMediumFont", "A to Next Screen", Color.LightBlue, Color.Black, 2, new Vector2(0.75f, 0.925f), GUILocation.N);
+            nextLabel = new ShadowTextLabel(this, "Fonts/FrontendMediumFont", "A to Next Screen", Color.LightBlue, Color.Black, 2, new Vector2(0.75f, 0.925f), GUILocation.Center);
             base.AddControl(nextLabel);
 
             //Current Fish Image
@@ -62,7 +62,7 @@ namespace SpyderFrontend
             base.AddControl(howtoplayLabel1);
 
             ShadowTextLabel howtoplayLabel2 = new ShadowTextLabel(this, fontName, "the thumb stick", Color.White, Color.Black, 2, new Vector2(.1f, .22f));
-            Label joystickName = new Label(this, "Frontend/Labels/xboxControllerLeftThumbstick", new Vector2(.295f, .24f), GUILocation.N);
+            Label joystickName = new Label(this, "Frontend/Labels/xboxControllerLeftThumbstick", new Vector2(.295f, .24f), GUILocation.Center);
             base.AddControl(howtoplayLabel2);
             base.AddControl(joystickName);
 
@@ -72,7 +72,7 @@ namespace SpyderFrontend
             //Screen 2 instruction identifiers
             ShadowTextLabel howtoplayLabel5 = new ShadowTextLabel(this, fontName, "Move while pressing the    button", Color.White, Color.Black, 2, new Vector2(.4f, .4f));
             ShadowTextLabel howtoplayLabel6 = new ShadowTextLabel(this, fontName, "or Control to unleash your thread.", Color.White, Color.Black, 2, new Vector2(.4f, .45f));
-            Label aName = new Label(this, "Frontend/Labels/xboxControllerButtonA", new Vector2(.685f, .42f), GUILocation.N);
+            Label aName = new Label(this, "Frontend/Labels/xboxControllerButtonA", new Vector2(.685f, .42f), GUILocation.Center);
             ShadowTextLabel howtoplayLabel7 = new ShadowTextLabel(this, fontName, "Use your thread to cover territory", Color.White, Color.Black, 2, new Vector2(.4f, .5f));
             ShadowTextLabel howtoplayLabel8 = new ShadowTextLabel(this, fontName, "while avoiding enemies.", Color.White, Color.Black, 2, new Vector2(.4f, .55f));
             base.AddControl(aName);

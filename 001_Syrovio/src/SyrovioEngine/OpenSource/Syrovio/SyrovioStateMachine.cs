@@ -1,18 +1,18 @@
 using System;
 using System.Linq;
 
-using SyrovioSetupInfo;
+using SpyderSetupInfo;
 using Syrovio.Achievements;
 
-using SyrovioFrontend;
+using SpyderFrontend;
 using SyrovioGame;
 using Shared.GameStateMachine;
 using Shared.Particles;
 using Shared.Input;
 using Shared.Graphics;
-using SyrovioSteamAPI;
+using SpyderSteamAPI;
 
-using SetupInfo = SyrovioSetupInfo;
+using SetupInfo = SpyderSetupInfo;
 using Graphics;
 using Logic;
 
@@ -39,7 +39,7 @@ namespace Syrovio
         bool loading;
         LoadingScreen loadingScreen;
         SyrovioGameState gameState;
-        SyrovioFrontendState menuState;
+        SpyderFrontendState menuState;
         ILoadingProgressMgr loadingProgressMgr;
 
         public GameSetupInfo GameSetupInfo
@@ -62,7 +62,7 @@ namespace Syrovio
             gameSetupInfo = CreateGameSetupInfo();
 
             gameState = new SyrovioGameState(gameSetupInfo);
-            menuState = new SyrovioFrontendState(gameSetupInfo);
+            menuState = new SpyderFrontendState(gameSetupInfo);
 
             AddState(gameState);
             AddState(menuState);

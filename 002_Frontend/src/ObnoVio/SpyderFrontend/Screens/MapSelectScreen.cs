@@ -43,26 +43,26 @@ namespace SpyderFrontend
 
             mapNameLabel = new ShadowTextLabel(this, "Fonts/FrontendBigFont",
                 "Map Selection", Color.White, Color.Black, 2,
-                new Vector2(0.5f, 0.07f), GUILocation.LocationYX);
+                new Vector2(0.5f, 0.07f), GUILocation.Center);
             AddControl(mapNameLabel);
 
             {
                 string fontName = "Fonts/FrontendMediumFont";
                 leaderboardsLabel = new ShadowTextLabel(this, fontName,
                     "Y for Leaderboards", Color.White, Color.Black, 2,
-                    new Vector2(0.8f, 0.125f), GUILocation.LocationYX);
+                    new Vector2(0.8f, 0.125f), GUILocation.Center);
                 leftRightLabel = new ShadowTextLabel(this, fontName,
                     "Left and Right to Change the Level", Color.White, Color.Black, 2,
-                    new Vector2(0.5f, 0.875f), GUILocation.LocationYX);
+                    new Vector2(0.5f, 0.875f), GUILocation.Center);
                 AddControl(leaderboardsLabel);
                 AddControl(leftRightLabel);
 
                 backLabel = new ShadowTextLabel(this, fontName,
                     "B to Go Back", Color.White, Color.Black, 2,
-                    new Vector2(0.75f, 0.925f), GUILocation.LocationYX);
+                    new Vector2(0.75f, 0.925f), GUILocation.Center);
                 startLabel = new ShadowTextLabel(this, fontName,
                     "A to Start", Color.White, Color.Black, 2,
-                    new Vector2(0.25f, 0.925f), GUILocation.LocationYX);
+                    new Vector2(0.25f, 0.925f), GUILocation.Center);
 
                 AddControl(backLabel);
                 AddControl(startLabel);
@@ -96,7 +96,7 @@ namespace SpyderFrontend
             base.Activate(inputType);
 
             focusManagement.RestrictInputType(true, inputType);
-            if (inputType == Shared.Input.InputType.KeyBoard)
+            if (inputType == Shared.Input.InputType.Keyboard)
             {
                 leaderboardsLabel.Text = "Space for Leaderboards";
                 leftRightLabel.Text = "Use the Arrow Keys to Change the Map";
@@ -236,7 +236,7 @@ namespace SpyderFrontend
         {
             setupInfo.LevelName = LevelManager.Instance.GetGameLevel(levelIndex).Name;
 
-            if (setupInfo.GameType != GameType.Cooperative)
+            if (setupInfo.GameType != GameType.Coop)
             {
                 setupInfo.PlayerSetupInfo.InputType = setupInfo.User.InputType;
                 setupInfo.NumPlayers = 1;
@@ -319,13 +319,13 @@ namespace SpyderFrontend
         {
             switch (this.setupInfo.GameType)
             {
-                case GameType.HideAndSeek:
+                case GameType.Adventure:
                     {
                         rating = records.RatingNormal;
                         topScore = records.BestScoreNormal;
                         break;
                     }
-                case GameType.Competitive:
+                case GameType.TimeTrial:
                     {
                         rating = records.RatingTimeTrial;
                         topScore = records.BestScoreTimeTrial;
@@ -366,13 +366,13 @@ namespace SpyderFrontend
                 LevelUserRecords records = this.setupInfo.User.GetLevelInfo(levelManager.GameLevels[levelIndex].Name);
                 switch (this.setupInfo.GameType)
                 {
-                    case GameType.HideAndSeek:
+                    case GameType.Adventure:
                         maxScore = records.BestScoreNormal;
                         break;
-                    case GameType.Competitive:
+                    case GameType.TimeTrial:
                         maxScore = records.BestScoreTimeTrial;
                         break;
-                    case GameType.Cooperative:
+                    case GameType.Coop:
                         maxScore = records.BestScoreCoop;
                         break;
                 }
@@ -391,15 +391,15 @@ namespace SpyderFrontend
                 LevelUserRecords records = this.setupInfo.User.GetLevelInfo(levelManager.GameLevels[levelIndex].Name);
                 switch (this.setupInfo.GameType)
                 {
-                    case GameType.HideAndSeek:
+                    case GameType.Adventure:
                         bestScore = records.BestScoreNormal;
                         rating = records.RatingNormal;
                         break;
-                    case GameType.Competitive:
+                    case GameType.TimeTrial:
                         bestScore = records.BestScoreTimeTrial;
                         rating = records.RatingTimeTrial;
                         break;
-                    case GameType.Cooperative:
+                    case GameType.Coop:
                         bestScore = records.BestScoreCoop;
                         rating = records.RatingCoop;
                         break;
@@ -409,7 +409,7 @@ namespace SpyderFrontend
 
         public void OnKeyReleased(object sender, KeyEventArgs args)
         {
-            if (this.activeInputType != Shared.Input.InputType.KeyBoard)
+            if (this.activeInputType != Shared.Input.InputType.Keyboard)
                 return;
 
             if (args.key == Keys.Escape)

@@ -418,6 +418,10 @@ namespace SpyderFrontend
 
                 // Credits screen
                 creditsScreen.GoBackToMainMenu += new ScreenEventDelegate(OnGoToMainMenu);
+
+                // Sign in and sign out of the gamers
+                SignedInGamer.SignedIn += new EventHandler<SignedInEventArgs>(OnSignedIn);
+                SignedInGamer.SignedOut += new EventHandler<SignedOutEventArgs>(OnSignedOut);
             }
             else
             {
@@ -461,6 +465,9 @@ namespace SpyderFrontend
                 leaderboardScreen.GoBackToMapSelect -= new ScreenEventDelegate(OnGoToMapSelect);
 
                 creditsScreen.GoBackToMainMenu -= new ScreenEventDelegate(OnGoToMainMenu);
+
+                SignedInGamer.SignedIn -= new EventHandler<SignedInEventArgs>(OnSignedIn);
+                SignedInGamer.SignedOut -= new EventHandler<SignedOutEventArgs>(OnSignedOut);
             }
             
         }
@@ -557,12 +564,11 @@ namespace SpyderFrontend
 
         /// <summary>
         /// Callback if the user already confirmed that he wants to quit the game,
-        /// then the state has finished and the game quits.
+        /// then the good bye screen is shown before the game quits.
         /// </summary>
         public void OnQuitGameConfirmed(SpyderScreen sender)
         {
-            this.QuitGame = true;
-            this.stateFinished = true;
+            ChangeScreen(screens[(int)ScreenTypes.GoodByeScreen]);
         }
 
         /// <summary>
@@ -580,7 +586,7 @@ namespace SpyderFrontend
         /// </summary>
         public void OnGoToNormalGame(SpyderScreen sender)
         {
-            setupInfo.GameType = GameType.NORMAL;
+            setupInfo.GameType = GameType.Adventure;
             ChangeScreen(screens[(int)ScreenTypes.LevelSelect]);
         }
 
@@ -589,7 +595,7 @@ namespace SpyderFrontend
         /// </summary>
         public void OnGoToTimeTrial(SpyderScreen sender)
         {
-            setupInfo.GameType = GameType.TIME_TRIAL;
+            setupInfo.GameType = GameType.TimeTrial;
             ChangeScreen(screens[(int)ScreenTypes.LevelSelect]);
         }
 
@@ -599,7 +605,7 @@ namespace SpyderFrontend
         /// </summary>
         public void OnGoToCoopGame(SpyderScreen sender)
         {
-            setupInfo.GameType = GameType.COOP;
+            setupInfo.GameType = GameType.Coop;
             ChangeScreen(screens[(int)ScreenTypes.LevelSelect]);
         }
 

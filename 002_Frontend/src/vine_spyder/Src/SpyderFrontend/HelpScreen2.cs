@@ -1,7 +1,6 @@
 using System;
 using Shared.Utils;
 using Shared.GUI2D;
-using Shared.ResourceManagement;
 using SpyderSetupInfo;
 using Microsoft.Xna.Framework.Content;
 using Microsoft.Xna.Framework.Graphics;
@@ -31,7 +30,7 @@ namespace SpyderFrontend
             ShadowTextLabel instructLabel = new ShadowTextLabel(this, "Fonts/FrontendBigFont",
                                                         "How to Play", Color.White,
                                                         Color.Black, 2,
-                                                        new Vector2(0.5f, 0.1f), GUILocation.CenterJustified);
+                                                        new Vector2(0.5f, 0.1f), GUILocation.Center);
 
             AddControl(instructLabel);
 
@@ -39,13 +38,13 @@ namespace SpyderFrontend
             backLabel = new ShadowTextLabel(this, "Fonts/FrontendMediumFont",
                                                         "B to Go Back", Color.LightBlue,
                                                         Color.Black, 2,
-                                                        new Vector2(0.25f, 0.9f), GUILocation.CenterJustified);
+                                                        new Vector2(0.25f, 0.9f), GUILocation.Center);
             AddControl(backLabel);
 
             nextLabel = new ShadowTextLabel(this, "Fonts/FrontendMediumFont",
                                                         "A to Next Screen", Color.LightBlue,
                                                         Color.Black, 2,
-                                                        new Vector2(0.75f, 0.9f), GUILocation.CenterJustified);
+                                                        new Vector2(0.75f, 0.9f), GUILocation.Center);
             AddControl(nextLabel);
 
             //Score Help Label
@@ -111,7 +110,7 @@ namespace SpyderFrontend
             ShadowTextLabel powerUpsLabel = new ShadowTextLabel(this, fontName, "There are several types of power-ups",
                                                        Color.White,
                                                        Color.Black, 2,
-                                                       new Vector2(0.5f, 0.67f), GUILocation.CenterJustified);
+                                                       new Vector2(0.5f, 0.67f), GUILocation.Center);
 
             ShadowTextLabel scoreMultiplierLabel = new ShadowTextLabel(this, fontName,
                                                         "Increase Score Multiplier", Color.White,
@@ -170,12 +169,12 @@ namespace SpyderFrontend
         {
             base.Activate(inputType);
 
-            if (inputType == InputType.KeyBoard)
+            if (inputType == InputType.Keyboard)
             {
                 backLabel.Text = "Esc to Go Back";
                 nextLabel.Text = "Enter to Next Screen";
             }
-            else if (inputType == InputType.TouchScreen)
+            else if (inputType == InputType.Mouse)
             {
                 backLabel.Text = "Press here to Go Back";
                 nextLabel.Text = "Press here to Next Screen";
@@ -208,7 +207,7 @@ namespace SpyderFrontend
 		public void OnKeyReleased(object sender, KeyEventArgs args)
         {
             //We ignore it if the active input type is not keyboard
-            if (this.activeInputType != InputType.KeyBoard)
+            if (this.activeInputType != InputType.Keyboard)
                 return;
 
             if (args.key == Keys.Escape)

@@ -3,7 +3,6 @@ using Microsoft.Xna.Framework;
 using Microsoft.Xna.Framework.Content;
 using Microsoft.Xna.Framework.Graphics;
 using Shared.GUI2D;
-using Shared.ResourceManagement;
 using SpyderSetupInfo;
 
 namespace SpyderFrontend
@@ -194,7 +193,7 @@ namespace SpyderFrontend
 
                         break;
                     }
-                case GUILocation.CenterJustified:
+                case GUILocation.Center:
                     {
                         currX = screen.WindowRect.X + (int)Math.Round(screen.WindowRect.Width * pos.X) - (int)(0.5f * width);
                         currY = screen.WindowRect.Y + (int)Math.Round(screen.WindowRect.Height * pos.Y) - (int)(0.5f * height);
@@ -261,7 +260,7 @@ namespace SpyderFrontend
 
                         return (x >= currX && y >= currY && (x - currX) < width && (y - currY) < height);
                     }
-                case GUILocation.CenterJustified:
+                case GUILocation.Center:
                     {
                         int currX = screen.WindowRect.X + (int)Math.Round(screen.WindowRect.Width * pos.X);
                         int currY = screen.WindowRect.Y + (int)Math.Round(screen.WindowRect.Height * pos.Y);
@@ -316,17 +315,17 @@ namespace SpyderFrontend
 
             switch (rating)
             {
-                case GameRating.PretendLevel:
+                case GameRating.A:
                 {
                     color = Color.LightGreen;
                     break;
                 }
-                case GameRating.EasyLevel:
+                case GameRating.B:
                 {
                     color = Color.Lavender;
                     break;
                 }
-                case GameRating.MediumLevel:
+                case GameRating.C:
                 {
                     color = Color.Violet;
                     break;

@@ -84,22 +84,22 @@ namespace SpyderFrontend
         {
             this.setupInfo = setupInfo;
 
-            ActiveUserInputType = InputType.Mouse;
+            ActiveUserInputType = InputType.Keyboard;
 
             //Logo
             Label logoLabel = new Label( this, "Frontend/Labels/Logo_First_Screen",
-                                        new Vector2( 0.5f, 0.35f ), GUILocation.BaseResolution );
+                                        new Vector2( 0.5f, 0.35f ), GUILocation.Center );
             AddControl(logoLabel);
 
-            aButtonLabel = new Label( this, "Frontend/Labels/xboxControllerButtonABig", new Vector2( 0.37f, 0.72f ), GUILocation.BaseResolution );
+            aButtonLabel = new Label( this, "Frontend/Labels/xboxControllerButtonABig", new Vector2( 0.37f, 0.72f ), GUILocation.Center );
             AddControl(aButtonLabel);
-            bButtonLabel = new Label( this, "Frontend/Labels/xboxControllerButtonB", new Vector2( 0.414f, 0.873f ), GUILocation.BaseResolution );
+            bButtonLabel = new Label( this, "Frontend/Labels/xboxControllerButtonB", new Vector2( 0.414f, 0.873f ), GUILocation.Center );
             AddControl(bButtonLabel);
 
-            pressAToStartLabel = new ShadowTextLabel(this, "Fonts/FrontendBigFont", "/ Enter to Start", Color.White, Color.Black, 2, new Vector2(0.5f, 0.725f), GUILocation.BaseResolution); 
+            pressAToStartLabel = new ShadowTextLabel(this, "Fonts/FrontendBigFont", "/ Enter to Start", Color.White, Color.Black, 2, new Vector2(0.5f, 0.725f), GUILocation.Center); 
             AddControl(pressAToStartLabel);
 
-            pressBToExitLabel = new ShadowTextLabel(this, "Fonts/FrontendMediumFont", "/ Esc to Exit", Color.White, Color.Black, 2, new Vector2(0.5f, 0.875f), GUILocation.BaseResolution );
+            pressBToExitLabel = new ShadowTextLabel(this, "Fonts/FrontendMediumFont", "/ Esc to Exit", Color.White, Color.Black, 2, new Vector2(0.5f, 0.875f), GUILocation.Center );
             AddControl(pressBToExitLabel);
         }
 
@@ -311,7 +311,7 @@ namespace SpyderFrontend
 
             if (args.key == Microsoft.Xna.Framework.Input.Keys.Enter && state == ScreenState.WaitingForButtonPress)
             {
-                ActiveUserInputType = InputType.Mouse;
+                ActiveUserInputType = InputType.Keyboard;
                 state = ScreenState.SigningInUser;
                 StartSignInProcess();
 	            return;
@@ -338,7 +338,7 @@ namespace SpyderFrontend
 
 	        if( state == ScreenState.WaitingForButtonPress )
             {
-                ActiveUserInputType = args.playerIndex;
+                ActiveUserInputType = (InputType)args.playerIndex;
                 state = ScreenState.SigningInUser;
                 StartSignInProcess();
 	        }
@@ -365,7 +365,7 @@ namespace SpyderFrontend
 
             if (state == ScreenState.WaitingForButtonPress)
             {
-                ActiveUserInputType = args.playerIndex;
+                ActiveUserInputType = (InputType)args.playerIndex;
                 state = ScreenState.SigningInUser;
                 StartSignInProcess();
             }

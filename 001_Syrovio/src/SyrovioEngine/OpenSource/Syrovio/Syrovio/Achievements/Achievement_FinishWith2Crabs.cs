@@ -1,6 +1,6 @@
 using System;
 
-using SyrovioSetupInfo;
+using SpyderSetupInfo;
 
 namespace Syrovio.Achievements
 {

@@ -1,4 +1,4 @@
-using SyrovioSetupInfo;
+using SpyderSetupInfo;
 
 namespace Syrovio.Achievements
 {
