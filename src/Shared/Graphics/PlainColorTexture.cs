@@ -8,7 +8,15 @@ namespace Shared.Graphics
     /// </summary>
     public static class PlainColorTexture
     {
-        public static Texture2D PlainTexture { get; private set; }
+        private static Texture2D plainTexture;
+
+        /// <summary>
+        /// The texture, while the device that made it is alive
+        /// </summary>
+        public static Texture2D PlainTexture
+        {
+            get { return plainTexture == null || plainTexture.IsDisposed ? null : plainTexture; }
+        }
 
         /// <summary>
         /// Creates the texture, once
@@ -20,7 +28,7 @@ namespace Shared.Graphics
 
             Texture2D texture = new Texture2D(graphicsDevice, 1, 1);
             texture.SetData(new Color[] { Color.White });
-            PlainTexture = texture;
+            plainTexture = texture;
         }
     }
 }

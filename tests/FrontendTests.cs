@@ -1,0 +1,172 @@
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using System.Reflection;
+
+using Microsoft.Xna.Framework;
+using Microsoft.Xna.Framework.GamerServices;
+using Microsoft.Xna.Framework.Input;
+
+using Shared.GameStateMachine;
+using Shared.GUI2D;
+using Shared.Input;
+using SpyderFrontend;
+using SpyderSetupInfo;
+
+using Xunit;
+
+namespace Syrovio.Tests
+{
+    /// <summary>
+    /// The menu jobs, through the real game and its input manager
+    /// </summary>
+    public class FrontendTests
+    {
+        [Fact]
+        public void StartLoadsEverythingAndShowsTheCompanyLogo()
+        {
+            float loaded = 0.0f;
+            GameDriver.Play(game => game.WaitUntil(() =>
+            {
+                loaded = ((ILoadingProgressMgr)typeof(SyrovioStateMachine)
+                    .GetField("loadingProgressMgr", BindingFlags.NonPublic | BindingFlags.Instance)
+                    .GetValue(game.StateMachine)).FinishPercentage;
+                return game.Frontend != null && game.Frontend.ActiveScreen is CompanyLogoScreen;
+            }));
+
+            Assert.Equal(100.0f, loaded);
+        }
+
+        [Fact]
+        public void EnterOnTheInitialScreenSignsInTheSystemUser()
+        {
+            UserInfo user = null;
+            GameDriver.Play(game => Then(game.GoToMainMenu(), () => user = game.StateMachine.GameSetupInfo.User));
+
+            Assert.Equal(Environment.UserName, user.Name);
+            Assert.Equal(InputType.Keyboard, user.InputType);
+        }
+
+        [Fact]
+        public void DownThenEnterOnTheMainMenuOpensTheOptions()
+        {
+            AssertScreenAfter<OptionsScreen>(game => game.Press(Keys.Down, Keys.Enter));
+        }
+
+        [Fact]
+        public void AReleaseThatChangesTheScreenDoesNotReachTheNewScreen()
+        {
+            // Enter on Adventure Game opens the level select, whose own Enter would open the map
+            AssertScreenAfter<LevelSelectScreen>(game => game.Press(Keys.Enter));
+        }
+
+        [Fact]
+        public void ALockedChapterShowsTheLockedMessageAndStays()
+        {
+            ShadowTextLabel lockedLabel = null;
+            AssertScreenAfter<LevelSelectScreen>(game => Then(game.Press(Keys.Enter, Keys.Right, Keys.Enter),
+                () => lockedLabel = game.Frontend.ActiveScreen.Controls.OfType<ShadowTextLabel>()
+                    .First(label => label.Text == "Chapter Locked!")));
+
+            Assert.True(lockedLabel.Enabled);
+        }
+
+        [Fact]
+        public void TheMusicVolumeChosenIsSavedForTheUser()
+        {
+            AssertScreenAfter<MainMenuScreen>(game => game.Press(Keys.Down, Keys.Enter, Keys.Down, Keys.Right, Keys.Escape));
+
+            UserInfo user = new UserInfo(InputType.Keyboard);
+            user.Name = Environment.UserName;
+            user.LoadUserData();
+            Assert.Equal(60, user.Options.MusicVolume);
+        }
+
+        [Fact]
+        public void ANewResolutionOpensTheGraphicsChangedMessage()
+        {
+            AssertScreenAfter<GraphicsSettingsChangedMsgScreen>(game => game.Press(Keys.Down, Keys.Enter,
+                Keys.Down, Keys.Down, Keys.Down, Keys.Down, Keys.Down, Keys.Right, Keys.Escape));
+
+            Assert.Equal(960, global::Graphics.GraphicsSettings.ScreenResolutionY);
+        }
+
+        [Fact]
+        public void ABestScoreOnTheFirstLevelUnlocksTheSecond()
+        {
+            LevelManager.Instance.LoadLevels();
+            UserInfo user = new UserInfo(InputType.Keyboard);
+            List<bool> enabled = null;
+
+            GameDriver.Play(game =>
+            {
+                user.Name = Environment.UserName;
+                user.LoadUserData();
+                user.LevelRecords[0].BestScoreNormal = 100;
+                user.SaveUserData();
+                return Then(Concat(game.GoToMainMenu(), game.Press(Keys.Enter, Keys.Enter),
+                    game.WaitUntil(() => game.Frontend.ActiveScreen is MapSelectScreen)),
+                    () => enabled = game.Frontend.ActiveScreen.Controls.OfType<LevelButton>().Select(b => b.Enabled).ToList());
+            });
+
+            Assert.Equal(new[] { true, true, false, false, false, false, false, false, false }, enabled);
+        }
+
+        [Fact]
+        public void ConfirmingTheQuitShowsTheGoodByeScreenThenQuits()
+        {
+            SpyderFrontendState frontend = null;
+            GameDriver.Play(game =>
+            {
+                int frames = 0;
+                return Concat(game.GoToMainMenu(), game.Press(Keys.Escape),
+                    game.WaitUntil(() => ++frames > 15), game.Press(Keys.Escape, Keys.Enter),
+                    Then(game.WaitUntil(() => game.Frontend.ActiveScreen is GoodByeScreen), () => frontend = game.Frontend),
+                    game.WaitUntil(() => false));
+            });
+
+            // The game quit by itself: the script did not run out of frames
+            Assert.True(frontend.QuitGame);
+        }
+
+        [Fact]
+        public void SigningOutOnAMenuGoesBackToTheInitialScreen()
+        {
+            AssertScreenAfter<InitialScreen>(game => Then(game.Press(Keys.Down),
+                () => SignedInGamer.SignIn("Tester", (PlayerIndex)InputType.Keyboard).SignOut()));
+        }
+
+        #region Helpers
+        /// <summary>
+        /// From the main menu, plays the steps and checks the screen they end on
+        /// </summary>
+        private static void AssertScreenAfter<T>(Func<GameDriver, IEnumerable<KeyboardState>> steps)
+        {
+            Type screen = null;
+            GameDriver.Play(game => Then(Concat(game.GoToMainMenu(), steps(game), game.Press()),
+                () => screen = game.Frontend.ActiveScreen.GetType()));
+
+            Assert.Equal(typeof(T), screen);
+        }
+
+        private static IEnumerable<KeyboardState> Concat(params IEnumerable<KeyboardState>[] steps)
+        {
+            foreach (IEnumerable<KeyboardState> step in steps)
+            {
+                foreach (KeyboardState state in step)
+                    yield return state;
+            }
+        }
+
+        /// <summary>
+        /// The steps, then the action
+        /// </summary>
+        public static IEnumerable<KeyboardState> Then(IEnumerable<KeyboardState> steps, Action action)
+        {
+            foreach (KeyboardState state in steps)
+                yield return state;
+            action();
+        }
+        #endregion
+    }
+}
