@@ -15,6 +15,8 @@ using SpyderSetupInfo;
 
 using Xunit;
 
+using static Syrovio.Tests.GameDriver;
+
 namespace Syrovio.Tests
 {
     /// <summary>
@@ -51,6 +53,25 @@ namespace Syrovio.Tests
         public void DownThenEnterOnTheMainMenuOpensTheOptions()
         {
             AssertScreenAfter<OptionsScreen>(game => game.Press(Keys.Down, Keys.Enter));
+        }
+
+        [Fact]
+        public void HowToPlayStepsThroughTheHelpScreens()
+        {
+            AssertScreenAfter<HelpEnemiesScreen>(game => game.Press(Keys.Down, Keys.Down, Keys.Enter, Keys.Enter, Keys.Enter));
+        }
+
+        [Fact]
+        public void CreditsAreShownFromTheMainMenu()
+        {
+            AssertScreenAfter<CreditsScreen>(game => game.Press(Keys.Down, Keys.Down, Keys.Down, Keys.Enter));
+        }
+
+        [Fact]
+        public void SpaceOnTheMapOpensTheLeaderboards()
+        {
+            AssertScreenAfter<LeaderboardScreen>(game => Concat(game.Press(Keys.Enter, Keys.Enter),
+                game.WaitUntil(() => game.Frontend.ActiveScreen is MapSelectScreen), game.Press(Keys.Space)));
         }
 
         [Fact]
@@ -149,24 +170,6 @@ namespace Syrovio.Tests
             Assert.Equal(typeof(T), screen);
         }
 
-        private static IEnumerable<KeyboardState> Concat(params IEnumerable<KeyboardState>[] steps)
-        {
-            foreach (IEnumerable<KeyboardState> step in steps)
-            {
-                foreach (KeyboardState state in step)
-                    yield return state;
-            }
-        }
-
-        /// <summary>
-        /// The steps, then the action
-        /// </summary>
-        public static IEnumerable<KeyboardState> Then(IEnumerable<KeyboardState> steps, Action action)
-        {
-            foreach (KeyboardState state in steps)
-                yield return state;
-            action();
-        }
         #endregion
     }
 }

@@ -90,11 +90,19 @@ namespace Syrovio.Tests
         /// </summary>
         public IEnumerable<KeyboardState> WaitUntil(Func<bool> condition)
         {
+            return Hold(condition);
+        }
+
+        /// <summary>
+        /// Frames with the keys held down until the condition holds
+        /// </summary>
+        public IEnumerable<KeyboardState> Hold(Func<bool> condition, params Keys[] keys)
+        {
             for (int frame = 0; !condition(); ++frame)
             {
                 if (frame > MaxFrames)
                     throw new TimeoutException("The game did not reach the expected state");
-                yield return new KeyboardState();
+                yield return new KeyboardState(keys);
             }
         }
 
@@ -125,6 +133,25 @@ namespace Syrovio.Tests
                 yield return state;
             foreach (KeyboardState state in WaitUntil(() => Frontend.ActiveScreen is SpyderFrontend.MainMenuScreen))
                 yield return state;
+        }
+
+        public static IEnumerable<KeyboardState> Concat(params IEnumerable<KeyboardState>[] steps)
+        {
+            foreach (IEnumerable<KeyboardState> step in steps)
+            {
+                foreach (KeyboardState state in step)
+                    yield return state;
+            }
+        }
+
+        /// <summary>
+        /// The steps, then the action
+        /// </summary>
+        public static IEnumerable<KeyboardState> Then(IEnumerable<KeyboardState> steps, Action action)
+        {
+            foreach (KeyboardState state in steps)
+                yield return state;
+            action();
         }
         #endregion
 
