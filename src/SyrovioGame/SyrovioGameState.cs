@@ -8,6 +8,7 @@ using Graphics;
 using Logic;
 using Shared.GameStateMachine;
 using Shared.Graphics;
+using Shared.GUI2D;
 using Shared.Input;
 using Shared.Particles;
 using SpyderSetupInfo;
@@ -270,16 +271,9 @@ namespace SyrovioGame
                 return;
 
             GamePadState pad = InputManager.GetGamePadState((PlayerIndex)inputType);
-            Vector2 stick = pad.ThumbSticks.Left;
+            Point padDirection = FocusManagement.GetDirection(pad);
             drawing |= pad.IsButtonDown(Buttons.A);
-            if (pad.DPad.Up == ButtonState.Pressed || stick.Y > 0.5f)
-                direction = new Point(0, -1);
-            else if (pad.DPad.Down == ButtonState.Pressed || stick.Y < -0.5f)
-                direction = new Point(0, 1);
-            else if (pad.DPad.Left == ButtonState.Pressed || stick.X < -0.5f)
-                direction = new Point(-1, 0);
-            else if (pad.DPad.Right == ButtonState.Pressed || stick.X > 0.5f)
-                direction = new Point(1, 0);
+            direction = padDirection.Y != 0 ? new Point(0, padDirection.Y) : padDirection;
         }
         #endregion
 

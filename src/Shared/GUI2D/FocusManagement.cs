@@ -122,17 +122,10 @@ namespace Shared.GUI2D
         }
         #endregion
 
-        #region Private Methods
-        private static void Call(FocusChangeDelegate control)
-        {
-            if (control != null)
-                control();
-        }
-
         /// <summary>
         /// The side the pad points to: x -1 left, 1 right; y -1 up, 1 down
         /// </summary>
-        private static Point GetDirection(GamePadState state)
+        public static Point GetDirection(GamePadState state)
         {
             Vector2 stick = state.ThumbSticks.Left;
             int x = 0;
@@ -150,6 +143,11 @@ namespace Shared.GUI2D
 
             return new Point(x, y);
         }
-        #endregion
+
+        private static void Call(FocusChangeDelegate control)
+        {
+            if (control != null)
+                control();
+        }
     }
 }
