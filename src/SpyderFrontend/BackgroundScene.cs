@@ -1,5 +1,3 @@
-using System;
-
 using Microsoft.Xna.Framework;
 using Microsoft.Xna.Framework.Content;
 using Microsoft.Xna.Framework.Graphics;
@@ -20,7 +18,6 @@ namespace SpyderFrontend
 
         private GraphicsDevice graphics;
         private ContentManager content;
-        private InputManager inputManager;
         private ILoadingProgressMgr loadingProgressMgr;
         private RenderTarget2D renderTarget;
         private SpriteBatch spriteBatch;
@@ -40,7 +37,6 @@ namespace SpyderFrontend
         {
             this.graphics = graphics;
             this.content = content;
-            this.inputManager = inputManager;
             this.loadingProgressMgr = loadingProgressMgr;
 
             renderTarget = new RenderTarget2D(graphics, 1280, 720);
