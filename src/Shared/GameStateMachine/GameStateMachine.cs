@@ -45,15 +45,10 @@ namespace Shared.GameStateMachine
         }
 
         /// <summary>
-        /// Loads the content of every state, each one in its part of the progress.
+        /// Loads what the machine needs; the game's machine loads its states in its own way
         /// </summary>
         public virtual void LoadContent(ILoadingProgressMgr progressMgr)
         {
-            for (int i = 0; i < states.Count; ++i)
-            {
-                states[i].LoadContent(NestedLoadingProgressMgr.StartRange(progressMgr,
-                    i * 100.0f / states.Count, (i + 1) * 100.0f / states.Count));
-            }
         }
 
         public virtual void UnloadContent()
