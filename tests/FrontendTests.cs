@@ -103,11 +103,13 @@ namespace Syrovio.Tests
             Assert.Equal(60, user.Options.MusicVolume);
         }
 
-        [Fact]
-        public void ANewResolutionOpensTheGraphicsChangedMessage()
+        [Theory]
+        [InlineData(new Keys[] { })]
+        [InlineData(new Keys[] { Keys.Up, Keys.Up, Keys.Right })]
+        public void ANewResolutionOpensTheGraphicsChangedMessage(Keys[] thenOtherOptions)
         {
-            AssertScreenAfter<GraphicsSettingsChangedMsgScreen>(game => game.Press(Keys.Down, Keys.Enter,
-                Keys.Down, Keys.Down, Keys.Down, Keys.Down, Keys.Down, Keys.Right, Keys.Escape));
+            AssertScreenAfter<GraphicsSettingsChangedMsgScreen>(game => Concat(game.Press(Keys.Down, Keys.Enter,
+                Keys.Down, Keys.Down, Keys.Down, Keys.Down, Keys.Down, Keys.Right), game.Press(thenOtherOptions), game.Press(Keys.Escape)));
 
             Assert.Equal(960, global::Graphics.GraphicsSettings.ScreenResolutionY);
         }

@@ -261,7 +261,7 @@ namespace SpyderFrontend
             int resX, resY;
             GetResolution(this.screenResolution.SelectedElement, out resX, out resY);
             bool fullScreen = this.useFullscreen.SelectedIndex == 0;
-            this.graphicsChangedMessageNeeded = fullScreen != Graphics.GraphicsSettings.Fullscreen ||
+            this.graphicsChangedMessageNeeded |= fullScreen != Graphics.GraphicsSettings.Fullscreen ||
                 resX != Graphics.GraphicsSettings.ScreenResolutionX ||
                 resY != Graphics.GraphicsSettings.ScreenResolutionY;
             Graphics.GraphicsSettings.ScreenResolutionX = resX;
