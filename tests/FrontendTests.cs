@@ -114,6 +114,28 @@ namespace Syrovio.Tests
             Assert.Equal(960, global::Graphics.GraphicsSettings.ScreenResolutionY);
         }
 
+        /// <summary>
+        /// The keys open the screen, the last one for a user who plays with the mouse, who then clicks
+        /// where the screen says "Press here"
+        /// </summary>
+        [Theory]
+        [InlineData(new[] { Keys.Down, Keys.Down, Keys.Down, Keys.Enter }, 0.5f, 0.9f, typeof(MainMenuScreen))]
+        [InlineData(new[] { Keys.Down, Keys.Down, Keys.Enter }, 0.25f, 0.925f, typeof(MainMenuScreen))]
+        [InlineData(new[] { Keys.Down, Keys.Down, Keys.Enter }, 0.75f, 0.925f, typeof(HelpScreen2))]
+        [InlineData(new[] { Keys.Down, Keys.Down, Keys.Enter, Keys.Enter }, 0.25f, 0.9f, typeof(MainMenuScreen))]
+        [InlineData(new[] { Keys.Down, Keys.Down, Keys.Enter, Keys.Enter }, 0.75f, 0.9f, typeof(HelpEnemiesScreen))]
+        [InlineData(new[] { Keys.Down, Keys.Down, Keys.Enter, Keys.Enter, Keys.Enter }, 0.25f, 0.9f, typeof(MainMenuScreen))]
+        [InlineData(new[] { Keys.Enter }, 0.75f, 0.9f, typeof(MainMenuScreen))]
+        [InlineData(new[] { Keys.Enter, Keys.Enter }, 0.75f, 0.925f, typeof(LevelSelectScreen))]
+        [InlineData(new[] { Keys.Enter, Keys.Enter, Keys.Space }, 0.25f, 0.9f, typeof(MapSelectScreen))]
+        public void AMouseUserClicksThePressHereLabels(Keys[] keys, float x, float y, Type expected)
+        {
+            AssertScreenAfter(expected, game => Concat(
+                Then(game.Press(keys.Take(keys.Length - 1).ToArray()),
+                    () => game.StateMachine.GameSetupInfo.User.InputType = InputType.Mouse),
+                game.Press(keys.Last()), game.Click(x, y)));
+        }
+
         [Fact]
         public void ABestScoreOnTheFirstLevelUnlocksTheSecond()
         {
@@ -165,11 +187,16 @@ namespace Syrovio.Tests
         /// </summary>
         private static void AssertScreenAfter<T>(Func<GameDriver, IEnumerable<KeyboardState>> steps)
         {
+            AssertScreenAfter(typeof(T), steps);
+        }
+
+        private static void AssertScreenAfter(Type expected, Func<GameDriver, IEnumerable<KeyboardState>> steps)
+        {
             Type screen = null;
             GameDriver.Play(game => Then(Concat(game.GoToMainMenu(), steps(game), game.Press()),
                 () => screen = game.Frontend.ActiveScreen.GetType()));
 
-            Assert.Equal(typeof(T), screen);
+            Assert.Equal(expected, screen);
         }
 
         #endregion

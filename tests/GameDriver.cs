@@ -16,8 +16,9 @@ namespace Syrovio.Tests
 {
     /// <summary>
     /// Runs the real game under a script: each frame the script gives the keyboard state that the
-    /// input manager takes, then the state machine updates. Every game runs on one thread, the one
-    /// that owns MonoGame's graphics, and each test gets its own user data folder.
+    /// input manager takes, with the mouse of the last click, then the state machine updates. Every
+    /// game runs on one thread, the one that owns MonoGame's graphics, and each test gets its own
+    /// user data folder.
     /// </summary>
     public class GameDriver : Syrovio
     {
@@ -31,6 +32,7 @@ namespace Syrovio.Tests
 
         private IEnumerator<KeyboardState> script;
         private Exception failure;
+        private MouseState mouse;
 
         private GameDriver()
         {
@@ -135,6 +137,23 @@ namespace Syrovio.Tests
                 yield return state;
         }
 
+        /// <summary>
+        /// Presses and releases the left mouse button over that share of the active screen's window,
+        /// which fills the back buffer
+        /// </summary>
+        public IEnumerable<KeyboardState> Click(float x, float y)
+        {
+            Rectangle window = Frontend.ActiveScreen.WindowRect;
+            int pixelX = window.X + (int)(x * window.Width);
+            int pixelY = window.Y + (int)(y * window.Height);
+            foreach (ButtonState button in new[] { ButtonState.Pressed, ButtonState.Released })
+            {
+                mouse = new MouseState(pixelX, pixelY, 0, button, ButtonState.Released, ButtonState.Released,
+                    ButtonState.Released, ButtonState.Released);
+                yield return new KeyboardState();
+            }
+        }
+
         public static IEnumerable<KeyboardState> Concat(params IEnumerable<KeyboardState>[] steps)
         {
             foreach (IEnumerable<KeyboardState> step in steps)
@@ -200,6 +219,7 @@ namespace Syrovio.Tests
                 return;
             }
 
+            typeof(Shared.Input.InputManager).GetProperty("MouseState").SetValue(InputManager, mouse);
             InputManager.Update(keyboard, new GamePadState[Shared.Input.InputManager.NumGamePads]);
             StateMachine.Update(gameTime);
         }

@@ -50,6 +50,16 @@ namespace SpyderFrontend
                 new Vector2(0.75f, 0.9f), GUILocation.Center);
             AddControl(nextLabel);
 
+            // the mouse presses the buttons, shown in place of the labels
+            float[] sizes = new float[] { 1.0f, 1.25f, 1.1f };
+            Color[] colors = new Color[] { Color.LightBlue, Color.White, Color.Blue };
+            backButton = new ShadowTextButton(this, "Fonts/FrontendMediumFont", "Press here to Go Back", sizes, colors,
+                new Vector2(0.25f, 0.9f), GUILocation.Center);
+            AddControl(backButton);
+            nextButton = new ShadowTextButton(this, "Fonts/FrontendMediumFont", "Press here to Next Screen", sizes, colors,
+                new Vector2(0.75f, 0.9f), GUILocation.Center);
+            AddControl(nextButton);
+
             GenerateListOfScreenDescs();
 
             if (listHelpScreens.Count > 0)
@@ -96,6 +106,10 @@ namespace SpyderFrontend
                 nextLabel.Text = "A to Next Screen";
             }
             nextLabel.Visible = true;
+            backButton.Visible = inputType == InputType.Mouse;
+            nextButton.Visible = backButton.Visible;
+            backLabel.Visible = !backButton.Visible;
+            nextLabel.Visible = !nextButton.Visible;
             
             currScreen = -1;
             SelectNextHelpScreen();
@@ -107,6 +121,8 @@ namespace SpyderFrontend
             InputManager.AGamePadButtonReleasedEvent += new OnGamePadEvent(OnGamePadGoToNextHelpScreen);
             InputManager.BGamePadButtonReleasedEvent += new OnGamePadEvent(OnGamePadGoBackEvent);
             InputManager.BackGamePadButtonReleasedEvent += new OnGamePadEvent(OnGamePadGoBackEvent);
+            backButton.ButtonPressedEvent += new OnButtonPressed(OnBackButtonPressed);
+            nextButton.ButtonPressedEvent += new OnButtonPressed(OnNextButtonPressed);
         }
         
         protected override void UnregisterCallbacks()
@@ -115,6 +131,8 @@ namespace SpyderFrontend
             InputManager.AGamePadButtonReleasedEvent -= OnGamePadGoToNextHelpScreen;
             InputManager.BGamePadButtonReleasedEvent -= OnGamePadGoBackEvent;
             InputManager.BackGamePadButtonReleasedEvent -= OnGamePadGoBackEvent;
+            backButton.ButtonPressedEvent -= OnBackButtonPressed;
+            nextButton.ButtonPressedEvent -= OnNextButtonPressed;
         }
 
         public override void LoadResources()
@@ -170,6 +188,7 @@ namespace SpyderFrontend
                 if (currScreen == listHelpScreens.Count - 1)
                 {
                     nextLabel.Visible = false;
+                    nextButton.Visible = false;
                 }
             }
         }

@@ -59,6 +59,7 @@ namespace SpyderFrontend
 
         ShadowTextLabel levelName = null;      
         ShadowTextLabel backLabel = null;	
+        Button backButton = null;
         ShadowTextLabel upDownLabel = null;
         ShadowTextLabel featureNotAvailableLabel = null;
 
@@ -100,6 +101,11 @@ namespace SpyderFrontend
                 Color.White, Color.Black, 2, new Vector2( 0.5f, 0.85f ), GUILocation.Center );
 
             AddControl( backLabel );
+
+            // the mouse presses the back button, shown in place of its label
+            backButton = new ShadowTextButton( this, "Fonts/FrontendMediumFont", "Press Here to go Back to Menu", new float[] { 1.0f, 1.25f, 1.1f },
+                new Color[] { Color.White, Color.LightBlue, Color.Blue }, new Vector2( 0.25f, 0.9f ), GUILocation.Center );
+            AddControl( backButton );
 
             // create the leaderboard data
             ShadowTextLabel positionLabel = new ShadowTextLabel( this, "Fonts/FrontendMediumFont", "Position",
@@ -164,6 +170,8 @@ namespace SpyderFrontend
                 backLabel.Text = "Press B to Go Back to Menu";
                 upDownLabel.Text = "Use the Left Thumbstick to Change the Leaderboard";
             }
+            backButton.Visible = inputType == InputType.Mouse;
+            backLabel.Visible = !backButton.Visible;
 
             FillLeaderboardList( );
 		}
@@ -193,6 +201,9 @@ namespace SpyderFrontend
 			InputManager.BGamePadButtonReleasedEvent += OnGamePadGoBackEvent;
             InputManager.BackGamePadButtonReleasedEvent += OnGamePadGoBackEvent;
             InputManager.GamePadUpdateEvent += OnGamePadUpdateEvent;
+
+            // for the mouse
+            backButton.ButtonPressedEvent += OnBackButtonPressed;
 		}
 
 		/// <summary>
@@ -207,6 +218,9 @@ namespace SpyderFrontend
 			InputManager.BGamePadButtonReleasedEvent -= OnGamePadGoBackEvent;
             InputManager.BackGamePadButtonReleasedEvent -= OnGamePadGoBackEvent;
             InputManager.GamePadUpdateEvent -= OnGamePadUpdateEvent;
+
+            // for the mouse
+            backButton.ButtonPressedEvent -= OnBackButtonPressed;
 		}
 
 
@@ -299,6 +313,17 @@ namespace SpyderFrontend
 			if ( GoBackToMapSelect != null )
 				GoBackToMapSelect( this );
 		}
+
+        /// <summary>
+        /// On back button pressed - go back to map select
+        /// </summary>
+        /// <param name="sender"></param>
+        /// <param name="args"></param>
+        public void OnBackButtonPressed( object sender, EventArgs args )
+        {
+            if ( GoBackToMapSelect != null )
+                GoBackToMapSelect( this );
+        }
 
 
 

@@ -52,6 +52,11 @@ namespace SpyderFrontend
             this.AddControl(backLabel);
             this.AddControl(startLabel);
 
+            // the mouse presses the back button, shown in place of its label
+            backButton = new ShadowTextButton(this, titleFont, "Press Here to Go Back", new float[] { 1.0f, 1.25f, 1.1f },
+                new Color[] { Color.White, Color.LightBlue, Color.Blue }, new Vector2(0.75f, 0.9f), GUILocation.Center);
+            this.AddControl(backButton);
+
             gameModeLabel = new ShadowTextLabel(this, titleFont, "Adventure Game", Color.White,
                 Color.Black, 2, new Vector2(0.075f,0.05f));
 
@@ -96,6 +101,8 @@ namespace SpyderFrontend
                 backLabel.Text = "B to Go Back";
                 startLabel.Text = "A to Select Chapter";
             }
+            this.backButton.Visible = inputType == InputType.Mouse;
+            this.backLabel.Visible = !this.backButton.Visible;
 
             switch (this.setupInfo.GameType)
             {
@@ -123,6 +130,7 @@ namespace SpyderFrontend
             this.InputManager.StartGamePadButtonReleasedEvent += OnGamePadStartGame;
 
             this.levelSelector.SelectedLevelChangedEvent += OnLevelSelectedChanged;
+            this.backButton.ButtonPressedEvent += OnBackButtonPressed;
         }
 
         protected override void UnregisterCallbacks()
@@ -136,6 +144,7 @@ namespace SpyderFrontend
             this.InputManager.StartGamePadButtonReleasedEvent -= OnGamePadStartGame;
 
             this.levelSelector.SelectedLevelChangedEvent -= OnLevelSelectedChanged;
+            this.backButton.ButtonPressedEvent -= OnBackButtonPressed;
         }
 
         public override void Update(float elapsedInSecs)

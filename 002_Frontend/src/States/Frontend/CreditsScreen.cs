@@ -60,6 +60,11 @@ namespace SpyderFrontend
 
             backLabel = new ShadowTextLabel(this, "Fonts/FrontendBigFont", "B to Go Back", Color.LightBlue, Color.Black, 2, new Vector2(0.5f, 0.9f), GUILocation.Center);
             base.AddControl(backLabel);
+
+            // the mouse presses the back button, shown in place of the label
+            backButton = new ShadowTextButton(this, "Fonts/FrontendBigFont", "Press here to Go Back", new float[] { 1.0f, 1.25f, 1.1f },
+                new Color[] { Color.LightBlue, Color.White, Color.Blue }, new Vector2(0.5f, 0.9f), GUILocation.Center);
+            base.AddControl(backButton);
         }
 
         public override void Activate(InputType inputType)
@@ -78,6 +83,8 @@ namespace SpyderFrontend
             {
                 backLabel.Text = "B to Go Back";
             }
+            backButton.Visible = inputType == InputType.Mouse;
+            backLabel.Visible = !backButton.Visible;
         }
 
         protected override void RegisterCallbacks()
@@ -86,6 +93,7 @@ namespace SpyderFrontend
 
             InputManager.BGamePadButtonReleasedEvent += new OnGamePadEvent(OnGamePadGoBackEvent);
             InputManager.BackGamePadButtonReleasedEvent += new OnGamePadEvent(OnGamePadGoBackEvent);
+            backButton.ButtonPressedEvent += new OnButtonPressed(OnBackButtonPressed);
         }
 
         protected override void UnregisterCallbacks()
@@ -94,6 +102,7 @@ namespace SpyderFrontend
 
             InputManager.BGamePadButtonReleasedEvent -= new OnGamePadEvent(OnGamePadGoBackEvent);
             InputManager.BackGamePadButtonReleasedEvent -= new OnGamePadEvent(OnGamePadGoBackEvent);
+            backButton.ButtonPressedEvent -= new OnButtonPressed(OnBackButtonPressed);
         }
 
         public void OnKeyReleased(object sender, KeyEventArgs args)

@@ -45,6 +45,14 @@ namespace SpyderFrontend
             nextLabel = new ShadowTextLabel(this, "Fonts/FrontendMediumFont", "A to Next Screen", Color.LightBlue, Color.Black, 2, new Vector2(0.75f, 0.925f), GUILocation.Center);
             base.AddControl(nextLabel);
 
+            // the mouse presses the buttons, shown in place of the labels
+            float[] sizes = new float[] { 1.0f, 1.25f, 1.1f };
+            Color[] colors = new Color[] { Color.LightBlue, Color.White, Color.Blue };
+            backButton = new ShadowTextButton(this, "Fonts/FrontendMediumFont", "Press here to Go Back", sizes, colors, new Vector2(0.25f, 0.925f), GUILocation.Center);
+            base.AddControl(backButton);
+            nextButton = new ShadowTextButton(this, "Fonts/FrontendMediumFont", "Press here to Next Screen", sizes, colors, new Vector2(0.75f, 0.925f), GUILocation.Center);
+            base.AddControl(nextButton);
+
             //Current Fish Image
             Label fishImage = new Label(this, "Frontend/Labels/LightFishMoving", new Vector2( .6f, .155f));
             base.AddControl(fishImage);
@@ -113,6 +121,10 @@ namespace SpyderFrontend
                 backLabel.Text = "B to Go Back";
                 nextLabel.Text = "A to Next Screen";
             }
+            backButton.Visible = inputType == InputType.Mouse;
+            nextButton.Visible = backButton.Visible;
+            backLabel.Visible = !backButton.Visible;
+            nextLabel.Visible = !nextButton.Visible;
         }
 
         protected override void RegisterCallbacks()
@@ -122,6 +134,9 @@ namespace SpyderFrontend
 
             InputManager.BGamePadButtonReleasedEvent += new OnGamePadEvent(OnGamePadGoBackEvent);
             InputManager.BackGamePadButtonReleasedEvent += new OnGamePadEvent(OnGamePadGoBackEvent);
+
+            backButton.ButtonPressedEvent += new OnButtonPressed(OnBackButtonPressed);
+            nextButton.ButtonPressedEvent += new OnButtonPressed(OnNextButtonPressed);
         }
 
         protected override void UnregisterCallbacks()
@@ -131,6 +146,9 @@ namespace SpyderFrontend
 
             InputManager.BGamePadButtonReleasedEvent -= new OnGamePadEvent(OnGamePadGoBackEvent);
             InputManager.BackGamePadButtonReleasedEvent -= new OnGamePadEvent(OnGamePadGoBackEvent);
+
+            backButton.ButtonPressedEvent -= new OnButtonPressed(OnBackButtonPressed);
+            nextButton.ButtonPressedEvent -= new OnButtonPressed(OnNextButtonPressed);
         }
 
         public void OnKeyReleased(object sender, KeyEventArgs args)

@@ -67,6 +67,11 @@ namespace SpyderFrontend
                 AddControl(backLabel);
                 AddControl(startLabel);
 
+                // the mouse presses the back button, shown in place of its label
+                backButton = new ShadowTextButton(this, fontName, "Press Here to Go Back", new float[] { 1.0f, 1.25f, 1.1f },
+                    new Color[] { Color.White, Color.LightBlue, Color.Blue }, new Vector2(0.75f, 0.925f), GUILocation.Center);
+                AddControl(backButton);
+
                 topScoreLabel = new ShadowTextLabel(this, fontName,
                     "Best Rating: D  High Score: 0", Color.White, Color.Black, 2,
                     new Vector2(0.075f, 0.1f));
@@ -117,6 +122,8 @@ namespace SpyderFrontend
                 backLabel.Text = "B to Go Back";
                 startLabel.Text = "A to Start";
             }
+            backButton.Visible = inputType == Shared.Input.InputType.Mouse;
+            backLabel.Visible = !backButton.Visible;
 
             leaderboardsLabel.Visible = SteamAPI.IsSteamRunning() == 1;
 
@@ -149,6 +156,7 @@ namespace SpyderFrontend
             InputManager.BGamePadButtonReleasedEvent += OnGamePadGoBackEvent;
             InputManager.BackGamePadButtonReleasedEvent += OnGamePadGoBackEvent;
             InputManager.YGamePadButtonReleasedEvent += OnGamePadGoToLeaderboards;
+            backButton.ButtonPressedEvent += OnGoBackButtonPressed;
 
             for (int i = 0; i < levelButtons.Length; ++i)
             {
@@ -168,6 +176,7 @@ namespace SpyderFrontend
             InputManager.BGamePadButtonReleasedEvent -= OnGamePadGoBackEvent;
             InputManager.BackGamePadButtonReleasedEvent -= OnGamePadGoBackEvent;
             InputManager.YGamePadButtonReleasedEvent -= OnGamePadGoToLeaderboards;
+            backButton.ButtonPressedEvent -= OnGoBackButtonPressed;
 
             for (int i = 0; i < levelButtons.Length; ++i)
             {

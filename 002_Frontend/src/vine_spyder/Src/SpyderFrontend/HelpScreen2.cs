@@ -47,6 +47,16 @@ namespace SpyderFrontend
                                                         new Vector2(0.75f, 0.9f), GUILocation.Center);
             AddControl(nextLabel);
 
+            //in their place, the buttons the mouse presses
+            float[] sizes = new float[] { 1.0f, 1.25f, 1.1f };
+            Color[] colors = new Color[] { Color.LightBlue, Color.White, Color.Blue };
+            backButton = new ShadowTextButton(this, "Fonts/FrontendMediumFont", "Press here to Go Back", sizes, colors,
+                                                        new Vector2(0.25f, 0.9f), GUILocation.Center);
+            AddControl(backButton);
+            nextButton = new ShadowTextButton(this, "Fonts/FrontendMediumFont", "Press here to Next Screen", sizes, colors,
+                                                        new Vector2(0.75f, 0.9f), GUILocation.Center);
+            AddControl(nextButton);
+
             //Score Help Label
             Label scoreLabel = new Label(this, "Frontend/Labels/ScoreHelpLabel", new Vector2(0.6f, 0.155f));
 
@@ -184,6 +194,10 @@ namespace SpyderFrontend
                 backLabel.Text = "B to Go Back";
                 nextLabel.Text = "A to Next Screen";
             }
+            backButton.Visible = inputType == InputType.Mouse;
+            nextButton.Visible = backButton.Visible;
+            backLabel.Visible = !backButton.Visible;
+            nextLabel.Visible = !nextButton.Visible;
         }
 
 		protected override void RegisterCallbacks()
@@ -193,6 +207,9 @@ namespace SpyderFrontend
             InputManager.AGamePadButtonReleasedEvent += new OnGamePadEvent(OnGamePadGoToNextHelpScreen);
             InputManager.BGamePadButtonReleasedEvent += new OnGamePadEvent(OnGamePadGoBackEvent);
             InputManager.BackGamePadButtonReleasedEvent += new OnGamePadEvent(OnGamePadGoBackEvent);
+
+            backButton.ButtonPressedEvent += new OnButtonPressed(OnBackButtonPressed);
+            nextButton.ButtonPressedEvent += new OnButtonPressed(OnNextButtonPressed);
 		}
 
 		protected override void UnregisterCallbacks()
@@ -202,6 +219,9 @@ namespace SpyderFrontend
             InputManager.AGamePadButtonReleasedEvent -= new OnGamePadEvent(OnGamePadGoToNextHelpScreen);
             InputManager.BGamePadButtonReleasedEvent -= new OnGamePadEvent(OnGamePadGoBackEvent);
             InputManager.BackGamePadButtonReleasedEvent -= new OnGamePadEvent(OnGamePadGoBackEvent);
+
+            backButton.ButtonPressedEvent -= new OnButtonPressed(OnBackButtonPressed);
+            nextButton.ButtonPressedEvent -= new OnButtonPressed(OnNextButtonPressed);
 		}
 
 		public void OnKeyReleased(object sender, KeyEventArgs args)
