@@ -21,7 +21,7 @@ namespace SpyderFrontend
         /* Events */
         public event ScreenEventDelegate ScreenFinishedEvent;
         public GoodByeScreen(ContentManager content, GraphicsDevice graphics, SpriteBatch spriteBatch, InputManager inputManager, Rectangle windowRect, BackgroundScene backgroundScene)
-            : base(content, graphics, spriteBatch, inputManager, windowRect, "God Bye Screen", backgroundScene)
+            : base(content, graphics, spriteBatch, inputManager, windowRect, "Good Bye Screen", backgroundScene)
         {  }
 
         /// <summary>

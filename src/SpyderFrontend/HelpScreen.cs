@@ -70,9 +70,9 @@ namespace SpyderFrontend
             base.AddControl(howtoplayLabel1);
 
             ShadowTextLabel howtoplayLabel2 = new ShadowTextLabel(this, fontName, "the thumb stick", Color.White, Color.Black, 2, new Vector2(.1f, .22f));
-            Label joystickName = new Label(this, "Frontend/Labels/xboxControllerLeftThumbstick", new Vector2(.295f, .24f), GUILocation.Center);
+            Label thumbstickImage = new Label(this, "Frontend/Labels/xboxControllerLeftThumbstick", new Vector2(.295f, .24f), GUILocation.Center);
             base.AddControl(howtoplayLabel2);
-            base.AddControl(joystickName);
+            base.AddControl(thumbstickImage);
 
             ShadowTextLabel howtoplayLabel4 = new ShadowTextLabel(this, fontName, "the movement keys", Color.White, Color.Black, 2, new Vector2(.1f, .27f));
             base.AddControl(howtoplayLabel4);
@@ -80,10 +80,10 @@ namespace SpyderFrontend
             //Screen 2 instruction identifiers
             ShadowTextLabel howtoplayLabel5 = new ShadowTextLabel(this, fontName, "Move while pressing the    button", Color.White, Color.Black, 2, new Vector2(.4f, .4f));
             ShadowTextLabel howtoplayLabel6 = new ShadowTextLabel(this, fontName, "or Control to unleash your thread.", Color.White, Color.Black, 2, new Vector2(.4f, .45f));
-            Label aName = new Label(this, "Frontend/Labels/xboxControllerButtonA", new Vector2(.685f, .42f), GUILocation.Center);
+            Label aButtonImage = new Label(this, "Frontend/Labels/xboxControllerButtonA", new Vector2(.685f, .42f), GUILocation.Center);
             ShadowTextLabel howtoplayLabel7 = new ShadowTextLabel(this, fontName, "Use your thread to cover territory", Color.White, Color.Black, 2, new Vector2(.4f, .5f));
             ShadowTextLabel howtoplayLabel8 = new ShadowTextLabel(this, fontName, "while avoiding enemies.", Color.White, Color.Black, 2, new Vector2(.4f, .55f));
-            base.AddControl(aName);
+            base.AddControl(aButtonImage);
             base.AddControl(howtoplayLabel5);
             base.AddControl(howtoplayLabel6);
             base.AddControl(howtoplayLabel7);

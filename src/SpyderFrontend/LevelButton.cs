@@ -204,9 +204,9 @@ namespace SpyderFrontend
 
             Color color = this.enabled ? Color.White : Color.Gray;
 
-            /* Obtain destine rectangle */
-            Rectangle destine = new Rectangle(currX, currY, width, height);
-            screen.SpriteBatch.Draw(image, destine, color);
+            /* Obtain destination rectangle */
+            Rectangle destination = new Rectangle(currX, currY, width, height);
+            screen.SpriteBatch.Draw(image, destination, color);
 
             if (this.showRating)
             {
@@ -216,19 +216,19 @@ namespace SpyderFrontend
             /* Show the locked image if not enabled */
             if (!this.enabled)
             {
-                if (destine.Width > destine.Height)
+                if (destination.Width > destination.Height)
                 {
-                    destine.X += (destine.Width - destine.Height) / 2;
-                    destine.Width = destine.Height;
+                    destination.X += (destination.Width - destination.Height) / 2;
+                    destination.Width = destination.Height;
                 }
                 else
                 {
-                    destine.Y += (destine.Height - destine.Width) / 2;
-                    destine.Height = destine.Width;
+                    destination.Y += (destination.Height - destination.Width) / 2;
+                    destination.Height = destination.Width;
 
                 }
 
-                screen.SpriteBatch.Draw(lockedTexture, destine, Color.White);
+                screen.SpriteBatch.Draw(lockedTexture, destination, Color.White);
             }
         }
 

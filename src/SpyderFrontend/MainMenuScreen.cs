@@ -35,7 +35,7 @@ namespace SpyderFrontend
         public event ScreenEventDelegate ExitEvent;
 
         public MainMenuScreen(ContentManager content, GraphicsDevice graphics, SpriteBatch spriteBatch, InputManager inputManager, Rectangle windowRect, GameSetupInfo setupInfo, BackgroundScene backgroundScene)
-            : base(content, graphics, spriteBatch, inputManager, windowRect, "Initial Screen", backgroundScene)
+            : base(content, graphics, spriteBatch, inputManager, windowRect, "Main Menu", backgroundScene)
 		{
             this.setupInfo = setupInfo;
             // Main Menu

@@ -386,7 +386,7 @@ namespace SpyderFrontend
                 mainMenuScreen.GoToCoopGameEvent += new ScreenEventDelegate(OnGoToCoopGame);
                 mainMenuScreen.GoToOptionsEvent += new ScreenEventDelegate(OnGoToOptionsScreen);
                 mainMenuScreen.GoToHelpEvent += new ScreenEventDelegate(OnGoToHelpScreen);
-                mainMenuScreen.GoToCreditsEvent += new ScreenEventDelegate(OnGoToCredtisScreen);
+                mainMenuScreen.GoToCreditsEvent += new ScreenEventDelegate(OnGoToCreditsScreen);
                 mainMenuScreen.ExitEvent += new ScreenEventDelegate(OnGoToInitialScreen);
 
                 // Level select
@@ -440,7 +440,7 @@ namespace SpyderFrontend
                 mainMenuScreen.GoToCoopGameEvent -= new ScreenEventDelegate(OnGoToCoopGame);
                 mainMenuScreen.GoToOptionsEvent -= new ScreenEventDelegate(OnGoToOptionsScreen);
                 mainMenuScreen.GoToHelpEvent -= new ScreenEventDelegate(OnGoToHelpScreen);
-                mainMenuScreen.GoToCreditsEvent -= new ScreenEventDelegate(OnGoToCredtisScreen);
+                mainMenuScreen.GoToCreditsEvent -= new ScreenEventDelegate(OnGoToCreditsScreen);
                 mainMenuScreen.ExitEvent -= new ScreenEventDelegate(OnGoToInitialScreen);
 
                 levelSelectScreen.GoBackToMainMenu -= new ScreenEventDelegate(OnGoToMainMenu);
@@ -638,7 +638,7 @@ namespace SpyderFrontend
         /// <summary>
         /// Callback when the user wants to go to the credits screen
         /// </summary>
-        public void OnGoToCredtisScreen(SpyderScreen sender)
+        public void OnGoToCreditsScreen(SpyderScreen sender)
         {
             ChangeScreen(screens[(int)ScreenTypes.CreditsScreen]);
         }

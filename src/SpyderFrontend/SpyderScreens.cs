@@ -81,14 +81,14 @@ namespace SpyderFrontend
         public LeaderboardScreen( ContentManager content, GraphicsDevice graphics, SpriteBatch spriteBatch,
 		    InputManager inputManager, Rectangle windowRect, GameSetupInfo setupInfo,
             BackgroundScene backgroundScene)
-            : base( content, graphics, spriteBatch, inputManager, windowRect, "Map Selection" , backgroundScene)
+            : base( content, graphics, spriteBatch, inputManager, windowRect, "Leaderboards" , backgroundScene)
 		{
 			this.setupInfo = setupInfo;
 
-            // add the map name
-            ShadowTextLabel mapNameLabel = new ShadowTextLabel( this, "Fonts/FrontendBigFont", "Leaderboards",
+            // add the title
+            ShadowTextLabel titleLabel = new ShadowTextLabel( this, "Fonts/FrontendBigFont", "Leaderboards",
                 Color.White, Color.Black, 2, new Vector2( 0.5f, 0.075f ), GUILocation.Center );
-            AddControl( mapNameLabel );
+            AddControl( titleLabel );
             levelName = new ShadowTextLabel( this, "Fonts/FrontendBigFont", "Level Name",
                 Color.White, Color.Black, 2, new Vector2( 0.5f, 0.15f ), GUILocation.Center );
             AddControl( levelName );

@@ -49,7 +49,7 @@ namespace Syrovio.Achievements
             if(manager.Game == null)
                 return;
 
-            int numer = 0;
+            int numCrabs = 0;
 
             Logic.EnemiesManager enemies = manager.Game.EnemiesManager;
             for(int i = 0; i < enemies.NumEnemies; ++i)
@@ -59,10 +59,10 @@ namespace Syrovio.Achievements
                 bool isCrab = enemy.Type == EnemyType.Crab;
 
                 if (isCrab)
-                    numer++;
+                    numCrabs++;
             }
 
-            if(numer >= 2)
+            if(numCrabs >= 2)
             {
                 Achieved();
             }
