@@ -239,13 +239,13 @@ namespace SpyderFrontend
             int height = LevelButton.DefaultHeight;
 
             /* Adjust for the image aspect */
-            if (images[0].Width >= images[0].Height)
+            if (images[(int)GUIButtonState.NotSelected].Width >= images[(int)GUIButtonState.NotSelected].Height)
             {
-                height = LevelButton.DefaultWidth * images[0].Height / images[0].Width;
+                height = LevelButton.DefaultWidth * images[(int)GUIButtonState.NotSelected].Height / images[(int)GUIButtonState.NotSelected].Width;
             }
             else
             {
-                width = LevelButton.DefaultHeight * images[0].Width / images[0].Height;
+                width = LevelButton.DefaultHeight * images[(int)GUIButtonState.NotSelected].Width / images[(int)GUIButtonState.NotSelected].Height;
             }
 
             width = (int)(width * currSize);

@@ -86,7 +86,7 @@ namespace SpyderFrontend
                 { "Frontend/LevelImages/WP7_LevelImage", 
                     "Frontend/LevelImages/WP7_LevelImage", 
                     "Frontend/LevelImages/WP7_LevelImage" };
-                Vector2 location = new Vector2(0.5f + (i % 3 - 1) * 0.2f, 0.5f + (i / 3 - 1) * 0.2f);
+                Vector2 location = new Vector2(0.5f + (i % NumButtonsPerRow - 1) * 0.2f, 0.5f + (i / NumButtonsPerRow - 1) * 0.2f);
                 levelButtons[i] = new LevelButton(this,
                     levelImages, location, GUILocation.Center,
                     rawProportions, "Fonts/RatingFont");
@@ -555,9 +555,9 @@ namespace SpyderFrontend
             {
                 levelButtons[oldFocusItem].LoseFocus();
             }
-            int remainder = oldFocusItem % 3;
+            int remainder = oldFocusItem % MapSelectScreen.NumButtonsPerRow;
             int initialIndex = oldFocusItem - remainder;
-            remainder = (remainder + 1) % 3;
+            remainder = (remainder + 1) % MapSelectScreen.NumButtonsPerRow;
             newFocusItem = initialIndex + remainder;
 
             if (newFocusItem >= 0 && !levelButtons[newFocusItem].Enabled)

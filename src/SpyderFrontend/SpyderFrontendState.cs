@@ -221,12 +221,12 @@ namespace SpyderFrontend
             setupInfo.RenderTargetHeight = 720;
 
             // Change screen
-            int i = 0;
+            int i = (int)ScreenTypes.CompanyLogoScreen;
             switch (setupInfo.GameFinishedInfo.ScreenAfterGame)
             {
-                case ScreenAfterGame.INITIAL_SCREEN: { i = 1; } break;
-                case ScreenAfterGame.MAIN_MENU_SCREEN: { i = 4; } break;
-                case ScreenAfterGame.LEVEL_SELECT: { i = 5; } break;
+                case ScreenAfterGame.INITIAL_SCREEN: { i = (int)ScreenTypes.InitialScreen; } break;
+                case ScreenAfterGame.MAIN_MENU_SCREEN: { i = (int)ScreenTypes.MainMenu; } break;
+                case ScreenAfterGame.LEVEL_SELECT: { i = (int)ScreenTypes.LevelSelect; } break;
             }
             ChangeScreen(screens[i]);
 
