@@ -63,9 +63,7 @@ namespace SpyderFrontend
         {
             get
             {
-                PlayerIndex playerIndex = PlayerIndex.One;
-                SignedInGamer gamer = XboxGamerUtils.FindSignedInGamer(playerIndex);
-                return gamer;
+                return XboxGamerUtils.FindSignedInGamer(PlayerIndex.One);
             }
         }
 

@@ -306,8 +306,7 @@ namespace SpyderFrontend
             if (buttonIndex < 0 && buttonIndex >= levelButtons.Length)
                 return -1;
 
-            int levelIndex = MapSelectScreen.NumButtonsPerSet * setupInfo.LevelSet + buttonIndex;
-            return levelIndex;
+            return MapSelectScreen.NumButtonsPerSet * setupInfo.LevelSet + buttonIndex;
         }
 
         private int FindFocusedButton()

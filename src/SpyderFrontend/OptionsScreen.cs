@@ -193,8 +193,7 @@ namespace SpyderFrontend
         private int GetResolutionIndex(int resX, int resY)
         {
             string str = resX.ToString() + 'x' + resY.ToString();
-            int index = screenResolution.Options.IndexOf(str);
-            return index;
+            return screenResolution.Options.IndexOf(str);
         }
 
         private void GetResolution(string resolution, out int resX, out int resY)

@@ -158,7 +158,7 @@ namespace SpyderFrontend
             ILoadingProgressMgr screensProgressMgr = NestedLoadingProgressMgr.StartRange(loadingProgressMgr, 60.0f, 100.0f);
             Profiler.Instance.StartProfiling("FrontendScene.Screens.LoadResources", Color.LightBlue);
             Log.WriteLine("Loading Content for the different screens");
-            for (int i = 0; i < (int)screens.Length; ++i)
+            for (int i = 0; i < screens.Length; ++i)
             {
                 if (screens[i] != null)
                 {                    
@@ -167,7 +167,7 @@ namespace SpyderFrontend
                     Profiler.Instance.EndProfiling("[" + screens[i].Name + "].LoadResources()");
                 }
 
-                NestedLoadingProgressMgr.ReportPercentage(screensProgressMgr, ((i + 1) * 100.0f) / (int)screens.Length);
+                NestedLoadingProgressMgr.ReportPercentage(screensProgressMgr, ((i + 1) * 100.0f) / screens.Length);
             }
             Profiler.Instance.EndProfiling("FrontendScene.Screens.LoadResources");
 

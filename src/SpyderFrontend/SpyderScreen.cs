@@ -81,7 +81,7 @@ namespace SpyderFrontend
         protected override void RenderBackground(float elapsedInSecs)
         {
             // Change the texture assigned to the background color
-            BackgroundImage = (Texture2D)background.RenderTarget;
+            BackgroundImage = background.RenderTarget;
             
             // Change the background color to be darker so that
             // the text renders on top

@@ -274,8 +274,6 @@ namespace SpyderFrontend
                 playerLabels[ x ].Text = "";
                 scoreLabels[ x ].Text = "";
             }
-
-            LevelDesc updatedLevel = setupInfo.Level;
         }
 
 

@@ -109,7 +109,7 @@ namespace Syrovio
         {
             base.Update(elapsedInSecs);
 
-            PercentageLoaded = (float)progressManager.FinishPercentage / 100.0f;
+            PercentageLoaded = progressManager.FinishPercentage / 100.0f;
             currentRect.Width = 1 + (int)(wholeBarRect.Width * percentageLoaded);
         }
 

@@ -24,7 +24,7 @@ namespace Syrovio.Achievements
             UserInfo userInfo = manager.Game.UserInfo;
 
             bool chapterCompleted = true;
-            for(int i = 18; i < 27 && chapterCompleted != false; ++i)
+            for(int i = 18; i < 27 && chapterCompleted; ++i)
             {
                 chapterCompleted = userInfo.LevelRecords[i].BestScoreNormal > 0;
             }

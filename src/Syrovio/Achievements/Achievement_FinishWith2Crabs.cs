@@ -56,9 +56,7 @@ namespace Syrovio.Achievements
             {
                 Logic.BaseEnemy enemy = enemies.GetEnemy(i);
 
-                bool isCrab = enemy.Type == EnemyType.Crab;
-
-                if (isCrab)
+                if (enemy.Type == EnemyType.Crab)
                     numCrabs++;
             }
 
