@@ -163,7 +163,7 @@ namespace SpyderFrontend
                 IControl control = this.GetControl(selIndex);
                 if (control != null)
                 {
-                    if (control.IterateOverItWithTheGamePad == true)
+                    if (control.IterateOverItWithTheGamePad)
                     {
                         control.GainFocus();
                         return;
@@ -198,7 +198,7 @@ namespace SpyderFrontend
                 IControl control = this.GetControl(selIndex);
                 if (control != null)
                 {
-                    if (control.IterateOverItWithTheGamePad == true)
+                    if (control.IterateOverItWithTheGamePad)
                     {
                         control.GainFocus();
                         return;

@@ -174,7 +174,7 @@ namespace SpyderFrontend
             }
             Graphics.GraphicsSettings.SaveGraphicsSettings();
 
-            if (this.graphicsChangedMessageNeeded == false)
+            if (!this.graphicsChangedMessageNeeded)
             {
                 if (this.GoBackToMainMenu != null)
                 {
@@ -242,7 +242,7 @@ namespace SpyderFrontend
         {
             if (this.setupInfo.User == null ||
                 this.setupInfo.User.Options == null ||
-                this.Active == false)
+                !this.Active)
             {
                 return;
             }
@@ -273,7 +273,7 @@ namespace SpyderFrontend
             IControl focusedControl = null;
             foreach (IControl control in this.Controls)
             {
-                if (control.Focus == true)
+                if (control.Focus)
                 {
                     focusedControl = control;
                 }
@@ -292,7 +292,7 @@ namespace SpyderFrontend
             do
             {
                 IControl control = GetControl(focusedIndex);
-                if (control != null && control.IterateOverItWithTheGamePad == true)
+                if (control != null && control.IterateOverItWithTheGamePad)
                 {
                     control.GainFocus();
                     break;
