@@ -105,7 +105,6 @@ namespace SpyderFrontend
                 backLabel.Text = "B to Go Back";
                 nextLabel.Text = "A to Next Screen";
             }
-            nextLabel.Visible = true;
             backButton.Visible = inputType == InputType.Mouse;
             nextButton.Visible = backButton.Visible;
             backLabel.Visible = !backButton.Visible;
