@@ -101,10 +101,8 @@ namespace SpyderFrontend
 
         public override void Activate(InputType inputType)
         {
-            float fxVolume = this.setupInfo.User.Options.FXVolume;
-            float musicVolume = this.setupInfo.User.Options.MusicVolume;
-            this.fxVolume.SelectedIndex = (int)MathHelper.Clamp(fxVolume, 0, 100) / 10;
-            this.musicVolume.SelectedIndex = (int)MathHelper.Clamp(musicVolume, 0, 100) / 10;
+            this.fxVolume.SelectedIndex = MathHelper.Clamp(this.setupInfo.User.Options.FXVolume, 0, 100) / 10;
+            this.musicVolume.SelectedIndex = MathHelper.Clamp(this.setupInfo.User.Options.MusicVolume, 0, 100) / 10;
             this.tipsOptions.SelectedIndex = (int)this.setupInfo.User.Options.TipsShowing;
             this.difficultyLevel.SelectedIndex = (int)this.setupInfo.User.Options.Difficulty;
             this.fxVolume.GainFocus();
@@ -246,15 +244,10 @@ namespace SpyderFrontend
             {
                 return;
             }
-            int fxVolume = this.fxVolume.SelectedIndex * 10;
-            int musicVolume = this.musicVolume.SelectedIndex * 10;
-            int tipsShowing = this.tipsOptions.SelectedIndex;
-            int difficulty = this.difficultyLevel.SelectedIndex;
-
-            this.setupInfo.User.Options.FXVolume = fxVolume;
-            this.setupInfo.User.Options.MusicVolume = musicVolume;
-            this.setupInfo.User.Options.TipsShowing = (TipsShowingOptions)tipsShowing;
-            this.setupInfo.User.Options.Difficulty = (GameDifficulty)difficulty;
+            this.setupInfo.User.Options.FXVolume = this.fxVolume.SelectedIndex * 10;
+            this.setupInfo.User.Options.MusicVolume = this.musicVolume.SelectedIndex * 10;
+            this.setupInfo.User.Options.TipsShowing = (TipsShowingOptions)this.tipsOptions.SelectedIndex;
+            this.setupInfo.User.Options.Difficulty = (GameDifficulty)this.difficultyLevel.SelectedIndex;
 
             Graphics.GraphicsSettings.GraphicsDetailLevel = (Graphics.GraphicsDetail)this.graphicsSettings.SelectedIndex;
             int resX, resY;
