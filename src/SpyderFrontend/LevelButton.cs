@@ -127,12 +127,13 @@ namespace SpyderFrontend
                 }
                 else
                 {
-                    float remainingTimePercent = TimeToReachSize - timeChangingSize;
+                    float remainingTimePercent = Math.Min(deltaTime / (TimeToReachSize - timeChangingSize), 1.0f);
                     float diff = currTargetSize - currSize;
 
                     float changeWeNeed = diff * remainingTimePercent;
 
                     currSize += changeWeNeed;
+                    timeChangingSize += deltaTime;
                 }
             }
         }
