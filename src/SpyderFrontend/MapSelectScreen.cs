@@ -339,6 +339,12 @@ namespace SpyderFrontend
                         topScore = records.BestScoreTimeTrial;
                         break;
                     }
+                case GameType.Coop:
+                    {
+                        rating = records.RatingCoop;
+                        topScore = records.BestScoreCoop;
+                        break;
+                    }
                 default:
                     {
                         rating = GameRating.D;
